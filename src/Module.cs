@@ -16,102 +16,195 @@ unsafe partial class Module {
     private const uint FIXED_PITCH = 1;
     private const uint FF_MODERN = 0x30;
     private const uint WHITENESS = 0x00FF0062;
+    private const uint WS_OVERLAPPEDWINDOW = 0x00CF0000;
+    private const uint WS_VISIBLE = 0x10000000;
+    // The game window's DC, set by Main and released by Terminate.
+    public static HDC__* gvram;
+    // The doubling switch: 1 draws a logical 640x512 on the 1280x1024 buffer, any other value 1:1.
+    public static int bai;
+    // The current font, replaced by dg_setfont.
+    public static HFONT__* hfont;
+    [DllImport("kernel32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int TerminateProcess(void* p0,uint p1);
+    [DllImport("kernel32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static void* GetCurrentProcess();
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int ReleaseDC(HWND__* p0,HDC__* p1);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HWND__* GetForegroundWindow();
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int DestroyWindow(HWND__* p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HICON__* LoadCursorA(HINSTANCE__* p0,sbyte* p1);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HICON__* SetCursor(HICON__* p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int ChangeDisplaySettingsA(_devicemodeA* p0,uint p1);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int AdjustWindowRect(tagRECT* p0,uint p1,int p2);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int SetWindowPos(HWND__* p0,HWND__* p1,int p2,int p3,int p4,int p5,uint p6);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int SetWindowLongA(HWND__* p0,int p1,int p2);
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static void*memset(void* p0,int p1,uint p2);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int SetWindowTextA(HWND__* p0,sbyte *p1);
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static sbyte*strcpy(sbyte *p0,sbyte *p1);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int DeleteObject(void* p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int DispatchMessageA(tagMSG* p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int TranslateMessage(tagMSG* p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int PeekMessageA(tagMSG* p0,HWND__* p1,uint p2,uint p3,uint p4);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int GetMessageA(tagMSG* p0,HWND__* p1,uint p2,uint p3);
-    [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
-    extern public static int Main();
+    /// <summary>
+    /// The start: opens the 1280 by 1024 game window, shows the white back buffer in it, waits for
+    /// a key and quits through Terminate.
+    /// </summary>
+    public static int Main()
+    {
+        tagWNDCLASSA wc = new tagWNDCLASSA();
+        tagRECT rc;
+        HWND__* hwnd;
+        HDC__* bb;
+        sbyte* name = (sbyte*)Marshal.StringToHGlobalAnsi("Program");
+        wc.lpfnWndProc = (void*)Marshal.GetFunctionPointerForDelegate(wndproc);
+        wc.hInstance = GetModuleHandleA(null);
+        wc.lpszClassName = name;
+        RegisterClassA(&wc);
+        rc.left = 0;
+        rc.top = 0;
+        rc.right = 1280;
+        rc.bottom = 1024;
+        AdjustWindowRect(&rc, WS_OVERLAPPEDWINDOW, 0);
+        hwnd = CreateWindowExA(0, name, name, WS_OVERLAPPEDWINDOW | WS_VISIBLE, 0, 0,
+            rc.right - rc.left, rc.bottom - rc.top, null, null, wc.hInstance, null);
+        UpdateWindow(hwnd);
+        gvram = GetDC(hwnd);
+        bai = 1;
+        bb = dg_createBB();
+        dg_flip(gvram, bb);
+        getch();
+        dg_deleteBB(bb);
+        Terminate();
+        return 0;
+    }
+    delegate int WNDPROC(HWND__* hwnd, uint msg, uint wParam, int lParam);
+    // Kept in a static field so that the collector never frees the procedure the window class holds.
+    private static WNDPROC wndproc = WindowProc;
+    private static int WindowProc(HWND__* hwnd, uint msg, uint wParam, int lParam)
+    {
+        return DefWindowProcA(hwnd, msg, wParam, lParam);
+    }
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HDC__* GetDC(HWND__* p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int UpdateWindow(HWND__* p0);
+    [DllImport("kernel32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HINSTANCE__* GetModuleHandleA(sbyte *p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HWND__* CreateWindowExA(uint p0,sbyte *p1,sbyte *p2,uint p3,int p4,int p5,int p6,int p7,HWND__* p8,HMENU__* p9,HINSTANCE__* p10,void* p11);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static ushort RegisterClassA(tagWNDCLASSA* p0);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static void* GetStockObject(int p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int DefWindowProcA(HWND__* p0,uint p1,uint p2,int p3);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static void PostQuitMessage(int p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int EndPaint(HWND__* p0,tagPAINTSTRUCT* p1);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HDC__* BeginPaint(HWND__* p0,tagPAINTSTRUCT* p1);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int MessageBoxA(HWND__* p0,sbyte *p1,sbyte *p2,uint p3);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static uint SetPixel(HDC__* p0,int p1,int p2,uint p3);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int PatBlt(HDC__* p0,int p1,int p2,int p3,int p4,uint p5);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static void* SelectObject(HDC__* p0,void* p1);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HBRUSH__* CreateSolidBrush(uint p0);
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int abs(int p0);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HDC__* CreateCompatibleDC(HDC__* p0);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static void* LoadImageA(HINSTANCE__* p0,sbyte *p1,uint p2,int p3,int p4,uint p5);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int StretchBlt(HDC__* p0,int p1,int p2,int p3,int p4,HDC__* p5,int p6,int p7,int p8,int p9,uint p10);
+    [DllImport("msimg32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int TransparentBlt(HDC__* p0,int p1,int p2,int p3,int p4,HDC__* p5,int p6,int p7,int p8,int p9,uint p10);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int DeleteDC(HDC__* p0);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static uint GetPixel(HDC__* p0,int p1,int p2);
+    [DllImport("user32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static short GetAsyncKeyState(int p0);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HFONT__* CreateFontA(int p0,int p1,int p2,int p3,int p4,uint p5,uint p6,uint p7,uint p8,uint p9,uint p10,uint p11,uint p12,sbyte *p13);
+    [DllImport("kernel32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static void Sleep(uint p0);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HBITMAP__* CreateCompatibleBitmap(HDC__* p0,int p1,int p2);
+    [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static int BitBlt(HDC__* p0,int p1,int p2,int p3,int p4,HDC__* p5,int p6,int p7,uint p8);
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static double sin(double p0);
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static double cos(double p0);
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
@@ -133,6 +226,21 @@ unsafe partial class Module {
         void* p = GetCurrentProcess();
         // Exit code 1 is what the caller of this process sees, even on a normal quit.
         TerminateProcess(p, 1);
+    }
+    /// <summary>
+    /// Sets the pixel (x,y). When bai is 1 it sets the whole 2x2 device block of logical (x,y), so
+    /// dg_pget reads it back from the block's top-left pixel.
+    /// </summary>
+    public static void dg_pset(HDC__* hdc, int x, int y, short color)
+    {
+        if(bai == 1) {
+            SetPixel(hdc, x * 2, y * 2, (uint)color);
+            SetPixel(hdc, x * 2 + 1, y * 2, (uint)color);
+            SetPixel(hdc, x * 2, y * 2 + 1, (uint)color);
+            SetPixel(hdc, x * 2 + 1, y * 2 + 1, (uint)color);
+        }
+        else
+            SetPixel(hdc, x, y, (uint)color);
     }
     /// <summary>
     /// Draws width pixels to the right of x, starting at x. A width of zero or less draws nothing.
