@@ -88,7 +88,7 @@ public unsafe class ModuleTests
     }
 
     [Fact]
-    public void LineStepsTheMinorAxisAsItsCommentSays()
+    public void LinesStepAsTheirCommentsSayDrawBothEndsAndAZeroWidthNothing()
     {
         HDC__* bb = Module.dg_createBB();
         Module.bai = 0;
@@ -97,14 +97,6 @@ public unsafe class ModuleTests
         for (int x = 0; x < 5; x++)
             for (int y = 0; y < 3; y++)
                 Assert.Equal(y == ys[x] ? 0 : White, Module.GetPixel(bb, x, y));
-        Module.dg_deleteBB(bb);
-    }
-
-    [Fact]
-    public void StraightLinesDrawBothEndsAndAZeroWidthNothing()
-    {
-        HDC__* bb = Module.dg_createBB();
-        Module.bai = 0;
         Module.dg_line(bb, 5, 7, 5, 2, 0);
         for (int y = 1; y <= 8; y++)
             Assert.Equal(y >= 2 && y <= 7 ? 0 : White, Module.GetPixel(bb, 5, y));
