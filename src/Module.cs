@@ -16,6 +16,7 @@ unsafe partial class Module {
     private const uint FIXED_PITCH = 1;
     private const uint FF_MODERN = 0x30;
     private const uint WHITENESS = 0x00FF0062;
+    private const uint OBJ_BITMAP = 7;
     private const uint WS_OVERLAPPEDWINDOW = 0x00CF0000;
     private const uint WS_VISIBLE = 0x10000000;
     // The game window's DC, set by Main and released by Terminate.
@@ -162,6 +163,9 @@ unsafe partial class Module {
     [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static void* SelectObject(HDC__* p0,void* p1);
+    [DllImport("gdi32.dll")]
+    [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
+    extern public static void* GetCurrentObject(HDC__* p0,uint p1);
     [DllImport("gdi32.dll")]
     [System.Security.SuppressUnmanagedCodeSecurity,  System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig )]
     extern public static HBRUSH__* CreateSolidBrush(uint p0);
@@ -525,7 +529,6 @@ unsafe partial class Module {
         PatBlt(bbhdc, 0, 0, 1280, 1024, WHITENESS);
         // The window DC is only needed to create the bitmap, and it is released before returning.
         ReleaseDC(hwnd, hdc);
-        DeleteObject(bbhBMP);
         return bbhdc;
     }
     /// <summary>
@@ -539,7 +542,10 @@ unsafe partial class Module {
     }
     public static void dg_deleteBB(HDC__* hMemdc)
     {
+        // The bitmap can only be deleted once the DC that holds it is gone.
+        void* bbhBMP = GetCurrentObject(hMemdc, OBJ_BITMAP);
         DeleteDC(hMemdc);
+        DeleteObject(bbhBMP);
     }
     /// <summary>
     /// Approximates a circle with 360 short line segments, one per degree. Coordinates are

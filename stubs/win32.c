@@ -18,7 +18,7 @@
 #define CLR_INVALID 0xFFFFFFFFu
 #define WS_VISIBLE 0x10000000u
 
-enum { OBJ_BITMAP = 1, OBJ_FONT, OBJ_DC };
+enum { OBJ_DC = 3, OBJ_FONT = 6, OBJ_BITMAP = 7 }; /* Windows' object type numbers */
 typedef struct { int type, w, h, selected; unsigned *bits; } BITMAP;
 typedef struct { int type, height, width; char face[32]; } FONT;
 typedef struct WND WND;
@@ -120,6 +120,11 @@ void *SelectObject(DC *dc, BITMAP *obj)
     obj->selected++;
     dc->bmp = obj;
     return old;
+}
+
+void *GetCurrentObject(DC *dc, unsigned type)
+{
+    return dc && type == OBJ_BITMAP ? dc->bmp : NULL;
 }
 
 /* As on Windows, a bitmap still selected into a DC is not freed, and the call fails. */
