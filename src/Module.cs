@@ -276,19 +276,19 @@ unsafe partial class Module {
     {
         int W, H;
         int X, Y, I;
-        int doux = 0;
+        int err = 0;
         W = x2 - x1;
         H = y2 - y1;
         // Vertical and horizontal lines take a direct loop from the smaller end. The +1 keeps both
         // ends, so (5,2)-(5,7) draws 6 pixels and a single point draws 1.
         if(x1 == x2) {
-            int sor = y1 < y2 ? y1 : y2;
-            dg_yline(hdc,x1,sor, abs(H) + 1, color);
+            int start = y1 < y2 ? y1 : y2;
+            dg_yline(hdc,x1,start, abs(H) + 1, color);
             return;
         }
         else if(y1 == y2) {
-            int sor = x1 < x2 ? x1 : x2;
-            dg_xline(hdc,sor, y1, abs(W) + 1, color);
+            int start = x1 < x2 ? x1 : x2;
+            dg_xline(hdc,start, y1, abs(W) + 1, color);
             return;
         }
         // The signs of the deltas are kept as unit steps X and Y, and W and H become magnitudes,
@@ -304,8 +304,8 @@ unsafe partial class Module {
         }
         else Y = 1;
         // The longer axis drives the loop, so each step moves exactly one pixel along it. The
-        // error doux gathers the shorter delta and steps the minor axis when it reaches the major
-        // delta. For (0,0)-(4,2): doux runs 2, then 4 (step y, back to 0), then 2, then 4 (step
+        // error err gathers the shorter delta and steps the minor axis when it reaches the major
+        // delta. For (0,0)-(4,2): err runs 2, then 4 (step y, back to 0), then 2, then 4 (step
         // y), which gives y 0,0,1,1,2.
         if(W > H) {
             for(I = 0; I <= W; I++)
@@ -313,10 +313,10 @@ unsafe partial class Module {
                 // The pixel is plotted before stepping, so the loop runs W+1 times and draws the
                 // start and the end point.
                 dg_pset(hdc, x1, y1, color);
-                doux += H;
-                if(doux >= W) {
+                err += H;
+                if(err >= W) {
                     y1 += Y;
-                    doux -= W;
+                    err -= W;
                 }
                 x1 += X;
             }
@@ -326,10 +326,10 @@ unsafe partial class Module {
             for(I = 0; I <= H; I++)
             {
                 dg_pset(hdc, x1, y1, color);
-                doux += W;
-                if(doux >= H) {
+                err += W;
+                if(err >= H) {
                     x1 += X;
-                    doux -= H;
+                    err -= H;
                 }
                 y1 += Y;
             }
