@@ -227,9 +227,8 @@ unsafe partial class Module {
         SetCursor(LoadCursorA(null, (sbyte*)32512));
         DestroyWindow(GetForegroundWindow());
         ReleaseDC(GetForegroundWindow(), gvram);
-        void* p = GetCurrentProcess();
         // Exit code 1 is what the caller of this process sees, even on a normal quit.
-        TerminateProcess(p, 1);
+        TerminateProcess(GetCurrentProcess(), 1);
     }
     /// <summary>
     /// Sets the pixel (x,y). When bai is 1 it sets the whole 2x2 device block of logical (x,y), so
